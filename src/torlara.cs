@@ -1,0 +1,412 @@
+using UnityEngine;
+using System.IO;
+using System.Text;
+using System.Collections.Specialized;
+using System.Net;
+using System;
+using System.Collections.Generic;
+using TorlaraJSON;
+using System.Linq;
+
+namespace welroRo
+{
+    public static class torlara
+    {
+        public static long ToUnixTime(this DateTime date)
+        {
+            DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            return Convert.ToInt64((date - epoch).TotalSeconds);
+        }
+
+        public static DateTime ToHumanTime(string unixTimeStamp)
+        {
+            DateTime dateTimeVal = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            dateTimeVal = dateTimeVal.AddMilliseconds(Convert.ToDouble(unixTimeStamp));
+            
+            return dateTimeVal;
+        }
+
+        public static bool CheckDate(DateTime dateToCheck, DateTime startDate, DateTime endDate)
+        {
+            return dateToCheck >= startDate && dateToCheck < endDate;
+        }
+
+        static bool CheckAdParameters(string BillBoard, DateTime dateToCheck, DateTime startDate, DateTime endDate, string frequencyCap) 
+        {
+            bool c1 = dateToCheck >= startDate && dateToCheck < endDate;
+            int n;
+            int u = (int.TryParse(frequencyCap, out n) ? n : -1);
+            bool c2;
+            if (PlayerPrefs.HasKey("t_PO_" + BillBoard))
+            {
+                float viewtime = PlayerPrefs.GetFloat("t_PO_" + BillBoard);
+                if ((int)(viewtime / 10f) < u)
+                {
+                    c2 = true;
+                }
+                else
+                {
+                    c2 = false;
+                }
+            }
+            else
+            {
+                c2 = false;
+            }
+            
+
+            if (c1 && c2)
+            {
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        
+        }
+        static void DownloadAds(string url, string localPath, string fileName)
+        {
+            string[] t = fileName.Split('_');
+            string image_file_name = t[0];
+            DateTime stDate = ToHumanTime(t[1]);
+            DateTime etDate = ToHumanTime(t[2]);
+            DateTime cDate = DateTime.UtcNow;
+
+            if (CheckDate(cDate, stDate, etDate))
+            {
+                string targetPath = localPath + fileName;
+                if (!IsInsideFolder(localPath, targetPath))
+                {
+                    return;
+                }
+                using (WebClient client = new WebClient())
+                {
+                    client.DownloadFile(url, targetPath);
+                }
+            }
+
+        }
+
+        private static bool IsInsideFolder(string folder, string path)
+        {
+            string baseFull = Path.GetFullPath(folder);
+            if (!baseFull.EndsWith(Path.DirectorySeparatorChar.ToString()))
+            {
+                baseFull += Path.DirectorySeparatorChar;
+            }
+            string fullPath = Path.GetFullPath(path);
+            return fullPath.StartsWith(baseFull, StringComparison.Ordinal) && fullPath.Length > baseFull.Length;
+        }
+        static List<string> getIPInfo()
+        {
+            string urlAddress = "http://ip-api.com/line";
+            try
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(urlAddress);
+                using (WebResponse response = request.GetResponse())
+                {
+                    string result = new StreamReader(response.GetResponseStream()).ReadToEnd();
+
+                    List<string> IPInfo = new List<string>();
+
+                    foreach (string item in result.ToString().Split('\n'))
+                    {
+                        IPInfo.Add(item);
+                    }
+
+                    IPInfo.RemoveAt(14);
+
+                    return IPInfo;
+                }
+            }
+            catch (Exception ex)
+            {
+                string err = ex.ToString();
+                List<string> IpInfo = new List<string>();
+                return IpInfo;
+            }
+        }
+
+        static string dataPost(string url, NameValueCollection pairs)
+        {
+            System.Byte[] response = null;
+            using (WebClient client = new WebClient())
+            {
+                response = client.UploadValues(url, pairs);
+            }
+            string ret = System.Text.Encoding.UTF8.GetString(response);
+
+            return ret;
+        }
+
+        static bool parseOfflineData(string GameID, List<string> ipInfo)
+        {
+            string errorString;
+            string game_id = GameID; 
+            string url = "http://ads-server.example:8200/api/v3/oracle";
+        
+            string localPath = Application.persistentDataPath + "/" + GameID + "/torlara/prophet/" + GameID + ".txt";
+
+            if (File.Exists(localPath))
+            {
+                try
+                {
+                    using (StreamReader sr = new StreamReader(localPath))
+
+                    {
+                        string line;
+
+                        while ((line = sr.ReadLine()) != null)
+                        {
+                            string[] ds = line.Split('|');
+                            if (ds.Length > 0)
+                            {
+                                NameValueCollection pairs = new NameValueCollection();
+                                
+                                pairs.Add("Game_ID", game_id);
+                                pairs.Add("DT_Stamp", ds[0]);
+                                pairs.Add("Device_Type", ds[1]);
+                                pairs.Add("IMEI", ds[2]);
+                                pairs.Add("Device_Model", ds[3]);
+                                pairs.Add("OS", ds[4]);
+                                pairs.Add("GPT", ds[5]);
+                                pairs.Add("LevelNo", ds[6]);
+                                pairs.Add("t_PO_1", ds[7]);
+                                pairs.Add("t_PO_2", ds[8]);
+                                pairs.Add("t_PO_3", ds[9]);
+                                pairs.Add("t_PO_4", ds[10]);
+                                pairs.Add("t_PO_5", ds[11]);
+                                pairs.Add("t_PO_6", ds[12]);
+                                pairs.Add("t_PO_7", ds[13]);
+                                pairs.Add("FB_GEN", ds[14]);
+                                pairs.Add("FB_DOB", ds[15]);
+                                
+
+                                pairs.Add("IP", ipInfo[13]);
+                                pairs.Add("Country", ipInfo[2]);
+                                pairs.Add("StateProv", ipInfo[3]);
+                                pairs.Add("City", ipInfo[5]);
+                                pairs.Add("Latitude", ipInfo[7]);
+                                pairs.Add("Longitude", ipInfo[8]);
+                                string postResult = dataPost(url, pairs);
+                            }
+                        }
+                        sr.Close();
+                        File.Delete(localPath);
+                    }
+                    return true;
+                }
+                catch (Exception e)
+                {
+                    errorString = e.ToString();
+                    return false;
+                }
+            }
+
+            else
+            {
+                return true;
+            }
+        }
+
+        static bool CheckIfGameIsBooked (string GameID)
+        {
+            
+            var listOfFiles = Directory.GetFiles(Application.persistentDataPath + "/" + GameID + "/torlara/hermes/", "*.*", SearchOption.AllDirectories).Where(s => s.EndsWith(".jpg") || s.EndsWith(".png")).ToArray();
+
+            if (listOfFiles.Length > 0)
+            {
+                foreach (string file in listOfFiles)
+                {
+                    string[] parts = file.Split('/');
+                    int lastInd = parts.Length - 1;
+                    string last = parts[lastInd];
+
+                    string[] filePrams = last.Split('_');
+
+                    string billBoardName = filePrams[0];
+                    string sT = filePrams[1];
+                    string eT = filePrams[2];
+                    string fpi = filePrams[3];
+                    string fCap = filePrams[4];
+
+                    DateTime stdt = ToHumanTime(sT);
+                    DateTime endt = ToHumanTime(eT);
+                    DateTime tt = DateTime.UtcNow;
+
+                    string BillBoard = billBoardName;
+                    string frequencyCap = fCap;
+
+                    if(!CheckAdParameters(BillBoard,tt,stdt,endt,frequencyCap))
+                        File.Delete(file);
+                }
+                var listOfFiles1 = Directory.GetFiles(Application.persistentDataPath + "/" + GameID + "/torlara/hermes/");
+                if (listOfFiles1.Length > 0)
+                    return true;
+                else
+                    return false;
+            }
+            else
+            {
+                return false;
+            }
+
+        }
+
+        static bool GetAdsFromServer (string GameID, string localAdsDirPath)
+        {
+            string url = "http://ads-server.example:8200/api/v3/hermes";
+            string send_data_to_torlara_server_url = url;
+
+            string game_id = GameID;
+            string imei_ID = SystemInfo.deviceUniqueIdentifier.ToString();
+
+            NameValueCollection pairs = new NameValueCollection();
+
+            pairs.Add("Game_ID", game_id);
+            pairs.Add("IMEI", imei_ID);
+
+            string result = dataPost(send_data_to_torlara_server_url, pairs);
+            var m = JSON.Parse(result);
+
+            if (m["message"] != "no ads to serve")
+            {
+
+                var total_images = m["total_images"];
+
+                int N = int.Parse(total_images);
+
+                for (int i = 0; i < N; i++)
+                {
+                    String adImageUrl = (String)m["images"][i]["image"];
+                    string[] sAry = adImageUrl.Split('/');
+
+                    String imageName = sAry[sAry.Length - 1];
+                    String svPath = localAdsDirPath;
+                    DownloadAds(adImageUrl, svPath, imageName);
+                }
+
+
+                return true;
+            }
+            return false;
+        }
+
+        static string[] AppList ()
+        {
+            string[] apps = new string[0];
+
+            return apps;
+        }
+
+        public static string InitializeTorlara(string GameID, bool IsLevelBasedGame)
+        {
+
+
+            PlayerPrefs.SetString("TORLARA_GAME_ID", GameID);
+            string game_id = GameID;
+            string localPath;
+            List<string> IpInfo;
+
+            if (IsLevelBasedGame)
+            {
+                PlayerPrefs.SetInt("TORLARA_ISBG", 1);
+            }
+            else
+            {
+                PlayerPrefs.SetInt("TORLARA_ILBG", 0);
+            }
+
+            
+            string localAdsDirPath = Application.persistentDataPath + "/"+ GameID  + "/torlara/";
+
+            if (!Directory.Exists(localAdsDirPath))
+            {
+                Directory.CreateDirectory(localAdsDirPath + "hermes/");
+                Directory.CreateDirectory(localAdsDirPath + "prophet/");
+                localPath = localAdsDirPath + "prophet/" + game_id + ".txt";
+                IpInfo = new List<string>();
+                IpInfo = getIPInfo();
+            
+            }
+            else
+            {
+                localPath = localAdsDirPath + "prophet/" + game_id + ".txt";
+                IpInfo = new List<string>();
+                IpInfo = getIPInfo();
+                
+            }
+            if (IpInfo.Count == 0) {
+                return "success";
+            }
+            bool parseSuccess = parseOfflineData(game_id, IpInfo);
+            if (!parseSuccess)
+            {
+                return "success";
+            }
+            else
+            {
+                bool err = CheckIfGameIsBooked(game_id);
+                if (!err)
+                {
+
+                    string locald = Application.persistentDataPath + "/" + GameID + "/torlara/hermes/";
+                    bool b = GetAdsFromServer(game_id, locald);
+                    if (b)
+                    {
+                        string[] applist = AppList();
+                        if (applist.Length > 0)
+                        {
+                            string installed_apps = "";
+                            for (int i = 0; i < applist.Length-1; i++)
+                            {
+                                if (i < applist.Length-1)
+                                {
+                                    installed_apps = installed_apps + applist[i] + ",";
+                                }
+                                else
+                                {
+                                    installed_apps += applist[i];
+                                }
+
+                            }
+                            string url = "http://ads-server.example:8200/api/v3/apollon";
+                            string send_data_to_torlara_server_url = url;
+
+                            string imei_ID = SystemInfo.deviceUniqueIdentifier.ToString();
+
+                            NameValueCollection pairs = new NameValueCollection();
+
+                            pairs.Add("Game_ID", game_id);
+                            pairs.Add("DT_Stamp", torlara.ToUnixTime(DateTime.UtcNow).ToString());
+                            pairs.Add("IMEI", imei_ID);
+                            pairs.Add("InstalledApps", installed_apps);
+                       
+                            string result = dataPost(send_data_to_torlara_server_url, pairs);
+
+                            var m = JSON.Parse(result);
+                            if (m["message"] == "success")
+                                return "success";
+                            else
+                                return "success";
+                        }
+                        else
+                        {
+                            return "success";
+                        }
+                    }
+                    else
+                    {
+                        return "success";
+                    }
+                    
+                }
+                else
+                {
+                    return "success";
+                }
+            }
+        }
+    }
+}
