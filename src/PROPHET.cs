@@ -153,9 +153,9 @@ namespace welroRo
                 torlaraAdObjTemp.Add(p_o_l);
             }
 
-            TorlaraAdObjectsList = (from o in torlaraAdObjTemp
-                                  orderby o.serialID
-                                  select o).ToList();
+            // slot k at index k-1, an empty entry (serial 0) where no billboard has slot k
+            TorlaraAdObjectsList = (from k in Enumerable.Range(1, 7)
+                                  select torlaraAdObjTemp.Find(o => o.serialID == k) ?? new TorlaraObjectsList()).ToList();
 
             if (TorlaraAdObjectsList.Exists(e => e.serialID == 1))
             {

@@ -315,7 +315,7 @@ namespace welroRo
             }
             else
             {
-                PlayerPrefs.SetInt("TORLARA_ILBG", 0);
+                PlayerPrefs.SetInt("TORLARA_ISBG", 0);
             }
 
             

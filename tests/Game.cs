@@ -9,6 +9,9 @@ using Xunit;
 // What a game does around the SDK, for the tests: a fresh device and scene, and billboards.
 static class Game
 {
+    // The SDK reaches the servers through the ad-server stand-in, which may be down.
+    static Game() => Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:8200");
+
     public static string NewDevice()
     {
         string data = Directory.CreateTempSubdirectory("torlara-test-").FullName;
