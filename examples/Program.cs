@@ -1,6 +1,7 @@
 // The start: does the engine's part for one level of a game that uses the SDK, then prints the recorded sessions.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using welroRo;
 
@@ -11,6 +12,8 @@ if (args.Length != 1)
 }
 string gameId = args[0];
 Console.WriteLine("InitializeTorlara: " + torlara.InitializeTorlara(gameId, true));
+string[] booked = Directory.GetFiles(Application.persistentDataPath + "/" + gameId + "/torlara/hermes/");
+Console.WriteLine("booked ads: " + string.Join(", ", booked.Select(Path.GetFileName)));
 
 for (int slot = 1; slot <= 2; slot++)
 {

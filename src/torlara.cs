@@ -229,7 +229,7 @@ namespace welroRo
                     string sT = filePrams[1];
                     string eT = filePrams[2];
                     string fpi = filePrams[3];
-                    string fCap = filePrams[4];
+                    string fCap = Path.GetFileNameWithoutExtension(filePrams[4]);
 
                     DateTime stdt = ToHumanTime(sT);
                     DateTime endt = ToHumanTime(eT);
