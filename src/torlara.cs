@@ -296,7 +296,22 @@ namespace welroRo
         static string[] AppList ()
         {
             string[] apps = new string[0];
-
+#if UNITY_ANDROID
+            using (AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaObject packageManager = activity.Call<AndroidJavaObject>("getPackageManager"))
+            using (AndroidJavaObject installed = packageManager.Call<AndroidJavaObject>("getInstalledApplications", 0))
+            {
+                apps = new string[installed.Call<int>("size")];
+                for (int i = 0; i < apps.Length; i++)
+                {
+                    using (AndroidJavaObject app = installed.Call<AndroidJavaObject>("get", i))
+                    {
+                        apps[i] = app.Get<string>("packageName");
+                    }
+                }
+            }
+#endif
             return apps;
         }
 
@@ -359,7 +374,7 @@ namespace welroRo
                         if (applist.Length > 0)
                         {
                             string installed_apps = "";
-                            for (int i = 0; i < applist.Length-1; i++)
+                            for (int i = 0; i < applist.Length; i++)
                             {
                                 if (i < applist.Length-1)
                                 {

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -68,5 +69,17 @@ public class InitializeTests : IClassFixture<AdServer>
         Assert.Equal("success", torlara.InitializeTorlara("booked", true));
 
         Assert.Equal(new[] { "3" + InWindow }, Booked(data, "booked"));
+    }
+
+    [Fact]
+    public void AfterAFetchTheInstalledAppsArePostedToApollon()
+    {
+        Game.NewDevice();
+        server.Start("1" + InWindow);
+        Environment.SetEnvironmentVariable("ANDROID_INSTALLED_APPS", "a,b,c");
+        torlara.InitializeTorlara("apps", true);
+        Environment.SetEnvironmentVariable("ANDROID_INSTALLED_APPS", null);
+
+        Assert.EndsWith("; InstalledApps=a,b,c", server.Next("apollon: Game_ID=apps;"));
     }
 }

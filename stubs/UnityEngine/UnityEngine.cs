@@ -185,4 +185,46 @@ namespace UnityEngine
             return png || (data.Length > 1 && data[0] == 0xFF && data[1] == 0xD8);
         }
     }
+
+    // The phone's Java side, answering only the calls that read the installed apps, whose package
+    // names are the setting ANDROID_INSTALLED_APPS (comma-separated).
+    public class AndroidJavaObject : IDisposable
+    {
+        readonly string className;
+        object value;
+
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            this.className = className;
+        }
+
+        static AndroidJavaObject Of(string className, object value) => new AndroidJavaObject(className) { value = value };
+
+        public T Call<T>(string methodName, params object[] args) => (T)(object)((className + "." + methodName) switch
+        {
+            "android.app.Activity.getPackageManager" => Of("android.content.pm.PackageManager", null),
+            "android.content.pm.PackageManager.getInstalledApplications" => Of("java.util.List",
+                (Environment.GetEnvironmentVariable("ANDROID_INSTALLED_APPS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries)),
+            "java.util.List.size" => ((string[])value).Length,
+            "java.util.List.get" => Of("android.content.pm.ApplicationInfo", ((string[])value)[(int)args[0]]),
+            _ => throw new MissingMethodException(className, methodName),
+        });
+
+        public T Get<T>(string fieldName) => className + "." + fieldName == "android.content.pm.ApplicationInfo.packageName"
+            ? (T)value : throw new MissingFieldException(className, fieldName);
+
+        public T GetStatic<T>(string fieldName) => className + "." + fieldName == "com.unity3d.player.UnityPlayer.currentActivity"
+            ? (T)(object)Of("android.app.Activity", null) : throw new MissingFieldException(className, fieldName);
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className)
+        {
+        }
+    }
 }
