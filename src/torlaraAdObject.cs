@@ -9,9 +9,11 @@ namespace welroRo
         public int torlaraSerialID;
         public float T;
         public string adCampaignImageName = "";
+        private Renderer screen;
 
         void Start()
         {
+            screen = GetComponent<Renderer>();
             string hermes = Application.persistentDataPath + "/" + PlayerPrefs.GetString("TORLARA_GAME_ID") + "/torlara/hermes/";
             if (!Directory.Exists(hermes))
             {
@@ -24,7 +26,7 @@ namespace welroRo
                 {
                     Texture2D ad = new Texture2D(2, 2);
                     ad.LoadImage(File.ReadAllBytes(file));
-                    GetComponent<Renderer>().material.mainTexture = ad;
+                    screen.material.mainTexture = ad;
                     adCampaignImageName = name;
                     return;
                 }
@@ -33,7 +35,7 @@ namespace welroRo
 
         void Update()
         {
-            if (GetComponent<Renderer>().isVisible)
+            if (screen.isVisible)
             {
                 T += Time.deltaTime;
             }
