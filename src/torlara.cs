@@ -51,7 +51,7 @@ namespace welroRo
             }
             else
             {
-                c2 = false;
+                c2 = 0 < u;
             }
             
 
@@ -267,7 +267,15 @@ namespace welroRo
             pairs.Add("Game_ID", game_id);
             pairs.Add("IMEI", imei_ID);
 
-            string result = dataPost(send_data_to_torlara_server_url, pairs);
+            string result;
+            try
+            {
+                result = dataPost(send_data_to_torlara_server_url, pairs);
+            }
+            catch (WebException)
+            {
+                return false;
+            }
             var m = JSON.Parse(result);
 
             if (m["message"] != "no ads to serve")

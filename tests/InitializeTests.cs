@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using UnityEngine;
 using welroRo;
 using Xunit;
@@ -27,6 +28,24 @@ public class InitializeTests : IClassFixture<AdServer>
         Assert.Equal("success", torlara.InitializeTorlara("fetch", true));
 
         Assert.Equal(new[] { "1" + InWindow, "2" + InWindow }, Booked(data, "fetch"));
+    }
+
+    [Fact]
+    public void WhileOnlyTheAdServerIsUnreachableTheStartBooksNothingAndReturnsSuccess()
+    {
+        string data = Game.NewDevice();
+        server.Start("1" + InWindow);
+        IWebProxy proxy = WebRequest.DefaultWebProxy;
+        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:8200", false, ["ads-server"]);
+        try
+        {
+            Assert.Equal("success", torlara.InitializeTorlara("unreachable", true));
+        }
+        finally
+        {
+            WebRequest.DefaultWebProxy = proxy;
+        }
+        Assert.Empty(Booked(data, "unreachable"));
     }
 
     [Fact]
