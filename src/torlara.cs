@@ -68,7 +68,6 @@ namespace welroRo
         static void DownloadAds(string url, string localPath, string fileName)
         {
             string[] t = fileName.Split('_');
-            string image_file_name = t[0];
             DateTime stDate = ToHumanTime(t[1]);
             DateTime etDate = ToHumanTime(t[2]);
             DateTime cDate = DateTime.UtcNow;
@@ -103,14 +102,14 @@ namespace welroRo
             string urlAddress = "http://ip-api.com/line";
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(urlAddress);
+                WebRequest request = WebRequest.Create(urlAddress);
                 using (WebResponse response = request.GetResponse())
                 {
                     string result = new StreamReader(response.GetResponseStream()).ReadToEnd();
 
                     List<string> IPInfo = new List<string>();
 
-                    foreach (string item in result.ToString().Split('\n'))
+                    foreach (string item in result.Split('\n'))
                     {
                         IPInfo.Add(item);
                     }
@@ -120,30 +119,24 @@ namespace welroRo
                     return IPInfo;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string err = ex.ToString();
-                List<string> IpInfo = new List<string>();
-                return IpInfo;
+                return new List<string>();
             }
         }
 
         static string dataPost(string url, NameValueCollection pairs)
         {
-            System.Byte[] response = null;
+            byte[] response;
             using (WebClient client = new WebClient())
             {
                 response = client.UploadValues(url, pairs);
             }
-            string ret = System.Text.Encoding.UTF8.GetString(response);
-
-            return ret;
+            return Encoding.UTF8.GetString(response);
         }
 
         static bool parseOfflineData(string GameID, List<string> ipInfo)
         {
-            string errorString;
-            string game_id = GameID; 
             string url = "http://ads-server.example:8200/api/v3/oracle";
         
             string localPath = Application.persistentDataPath + "/" + GameID + "/torlara/prophet/" + GameID + ".txt";
@@ -164,7 +157,7 @@ namespace welroRo
                             {
                                 NameValueCollection pairs = new NameValueCollection();
                                 
-                                pairs.Add("Game_ID", game_id);
+                                pairs.Add("Game_ID", GameID);
                                 pairs.Add("DT_Stamp", ds[0]);
                                 pairs.Add("Device_Type", ds[1]);
                                 pairs.Add("IMEI", ds[2]);
@@ -189,7 +182,7 @@ namespace welroRo
                                 pairs.Add("City", ipInfo[5]);
                                 pairs.Add("Latitude", ipInfo[7]);
                                 pairs.Add("Longitude", ipInfo[8]);
-                                string postResult = dataPost(url, pairs);
+                                dataPost(url, pairs);
                             }
                         }
                         sr.Close();
@@ -197,9 +190,8 @@ namespace welroRo
                     }
                     return true;
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    errorString = e.ToString();
                     return false;
                 }
             }
@@ -228,17 +220,13 @@ namespace welroRo
                     string billBoardName = filePrams[0];
                     string sT = filePrams[1];
                     string eT = filePrams[2];
-                    string fpi = filePrams[3];
                     string fCap = Path.GetFileNameWithoutExtension(filePrams[4]);
 
                     DateTime stdt = ToHumanTime(sT);
                     DateTime endt = ToHumanTime(eT);
                     DateTime tt = DateTime.UtcNow;
 
-                    string BillBoard = billBoardName;
-                    string frequencyCap = fCap;
-
-                    if(!CheckAdParameters(BillBoard,tt,stdt,endt,frequencyCap))
+                    if(!CheckAdParameters(billBoardName,tt,stdt,endt,fCap))
                         File.Delete(file);
                 }
                 var listOfFiles1 = Directory.GetFiles(Application.persistentDataPath + "/" + GameID + "/torlara/hermes/");
@@ -257,20 +245,18 @@ namespace welroRo
         static bool GetAdsFromServer (string GameID, string localAdsDirPath)
         {
             string url = "http://ads-server.example:8200/api/v3/hermes";
-            string send_data_to_torlara_server_url = url;
 
-            string game_id = GameID;
             string imei_ID = SystemInfo.deviceUniqueIdentifier.ToString();
 
             NameValueCollection pairs = new NameValueCollection();
 
-            pairs.Add("Game_ID", game_id);
+            pairs.Add("Game_ID", GameID);
             pairs.Add("IMEI", imei_ID);
 
             string result;
             try
             {
-                result = dataPost(send_data_to_torlara_server_url, pairs);
+                result = dataPost(url, pairs);
             }
             catch (WebException)
             {
@@ -287,12 +273,11 @@ namespace welroRo
 
                 for (int i = 0; i < N; i++)
                 {
-                    String adImageUrl = (String)m["images"][i]["image"];
+                    string adImageUrl = m["images"][i]["image"];
                     string[] sAry = adImageUrl.Split('/');
 
-                    String imageName = sAry[sAry.Length - 1];
-                    String svPath = localAdsDirPath;
-                    DownloadAds(adImageUrl, svPath, imageName);
+                    string imageName = sAry[sAry.Length - 1];
+                    DownloadAds(adImageUrl, localAdsDirPath, imageName);
                 }
 
 
@@ -328,9 +313,6 @@ namespace welroRo
 
 
             PlayerPrefs.SetString("TORLARA_GAME_ID", GameID);
-            string game_id = GameID;
-            string localPath;
-            List<string> IpInfo;
 
             if (IsLevelBasedGame)
             {
@@ -348,34 +330,23 @@ namespace welroRo
             {
                 Directory.CreateDirectory(localAdsDirPath + "hermes/");
                 Directory.CreateDirectory(localAdsDirPath + "prophet/");
-                localPath = localAdsDirPath + "prophet/" + game_id + ".txt";
-                IpInfo = new List<string>();
-                IpInfo = getIPInfo();
-            
             }
-            else
-            {
-                localPath = localAdsDirPath + "prophet/" + game_id + ".txt";
-                IpInfo = new List<string>();
-                IpInfo = getIPInfo();
-                
-            }
+            List<string> IpInfo = getIPInfo();
             if (IpInfo.Count == 0) {
                 return "success";
             }
-            bool parseSuccess = parseOfflineData(game_id, IpInfo);
+            bool parseSuccess = parseOfflineData(GameID, IpInfo);
             if (!parseSuccess)
             {
                 return "success";
             }
             else
             {
-                bool err = CheckIfGameIsBooked(game_id);
+                bool err = CheckIfGameIsBooked(GameID);
                 if (!err)
                 {
 
-                    string locald = Application.persistentDataPath + "/" + GameID + "/torlara/hermes/";
-                    bool b = GetAdsFromServer(game_id, locald);
+                    bool b = GetAdsFromServer(GameID, localAdsDirPath + "hermes/");
                     if (b)
                     {
                         string[] applist = AppList();
@@ -395,18 +366,17 @@ namespace welroRo
 
                             }
                             string url = "http://ads-server.example:8200/api/v3/apollon";
-                            string send_data_to_torlara_server_url = url;
 
                             string imei_ID = SystemInfo.deviceUniqueIdentifier.ToString();
 
                             NameValueCollection pairs = new NameValueCollection();
 
-                            pairs.Add("Game_ID", game_id);
+                            pairs.Add("Game_ID", GameID);
                             pairs.Add("DT_Stamp", torlara.ToUnixTime(DateTime.UtcNow).ToString());
                             pairs.Add("IMEI", imei_ID);
                             pairs.Add("InstalledApps", installed_apps);
                        
-                            string result = dataPost(send_data_to_torlara_server_url, pairs);
+                            string result = dataPost(url, pairs);
 
                             var m = JSON.Parse(result);
                             if (m["message"] == "success")
