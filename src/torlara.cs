@@ -14,13 +14,13 @@ namespace welroRo
     {
         public static long ToUnixTime(this DateTime date)
         {
-            DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            DateTime epoch = DateTime.UnixEpoch;
             return Convert.ToInt64((date - epoch).TotalSeconds);
         }
 
         public static DateTime ToHumanTime(string unixTimeStamp)
         {
-            DateTime dateTimeVal = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            DateTime dateTimeVal = DateTime.UnixEpoch;
             dateTimeVal = dateTimeVal.AddMilliseconds(Convert.ToDouble(unixTimeStamp));
             
             return dateTimeVal;
