@@ -342,12 +342,12 @@ namespace welroRo
             }
             else
             {
-                bool err = CheckIfGameIsBooked(GameID);
-                if (!err)
+                bool booked = CheckIfGameIsBooked(GameID);
+                if (!booked)
                 {
 
-                    bool b = GetAdsFromServer(GameID, localAdsDirPath + "hermes/");
-                    if (b)
+                    bool fetched = GetAdsFromServer(GameID, localAdsDirPath + "hermes/");
+                    if (fetched)
                     {
                         string[] applist = AppList();
                         if (applist.Length > 0)
