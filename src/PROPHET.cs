@@ -20,7 +20,7 @@ namespace welroRo
         private string fbdob;
         private string gameid;
         private bool send;
-        private float g;
+        private float playTime;
         public int LevelNumber;
         private int nextSceneToLoad;
         string[] tpo;
@@ -91,7 +91,7 @@ namespace welroRo
         void Awake()
         {
             gameid = PlayerPrefs.GetString("TORLARA_GAME_ID");
-            g = 0f;
+            playTime = 0f;
             send = false;
             imei = SystemInfo.deviceUniqueIdentifier.ToString();
             devicetype = SystemInfo.deviceType.ToString();
@@ -113,7 +113,7 @@ namespace welroRo
 
         void FixedUpdate()
         {
-            g += Time.fixedDeltaTime;
+            playTime += Time.fixedDeltaTime;
         }
 
         void OnGUI()
@@ -134,7 +134,7 @@ namespace welroRo
         void dataTorlaraObjects()
         {
             torlaraObjectsUnsorted = GameObject.FindGameObjectsWithTag("Torlara Ad Object");
-            gpt = g.ToString();
+            gpt = playTime.ToString();
             List<PROPHET.TorlaraObjectsList> torlaraAdObjTemp = new List<TorlaraObjectsList>();
             foreach (GameObject p_o in torlaraObjectsUnsorted)
             {
