@@ -282,8 +282,6 @@ namespace welroRo
 
         IEnumerator OfflineInsertDocument()
         {
-            string gameid1 = gameid;
-
             fbgender = PlayerPrefs.GetString("FBGENDER");
             fbdob = PlayerPrefs.GetString("FBDOB");
 
@@ -316,7 +314,7 @@ namespace welroRo
                 + fbgender + "|"
                 + fbdob + "|"
                 + "\n";
-            File.AppendAllText(Application.persistentDataPath + "/" + gameid + "/torlara/prophet/" + gameid1 + ".txt", dataString);
+            File.AppendAllText(Application.persistentDataPath + "/" + gameid + "/torlara/prophet/" + gameid + ".txt", dataString);
             yield return null;
 
             if (nextSceneToLoad != -1)
