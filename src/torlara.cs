@@ -14,8 +14,7 @@ namespace welroRo
     {
         public static long ToUnixTime(this DateTime date)
         {
-            DateTime epoch = DateTime.UnixEpoch;
-            return Convert.ToInt64((date - epoch).TotalSeconds);
+            return Convert.ToInt64((date - DateTime.UnixEpoch).TotalSeconds);
         }
 
         public static DateTime ToHumanTime(string unixTimeStamp)
